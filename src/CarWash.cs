@@ -46,9 +46,8 @@ public class CarWash : MonoBehaviour
             // fillAmount to 1, which lets the exact comparison below match.
             refuel.fillAmount = refuel.fillAmount + 0.08f * Time.deltaTime;
         }
-        // This block runs every frame while the gauge stays full. gpark resets the gauge to 0 to
-        // end it.
-        if (refuel.fillAmount == 1)
+        // This block runs once, on the frame that refuelling fills the gauge.
+        if (isrefueling && refuel.fillAmount == 1)
         {
             isrefueling = false;
             controls.SetActive(true);

@@ -107,9 +107,9 @@ public class CarWashTests
         Assert.True(wash.refuel.fillAmount == 1 && !wash.refuel.gameObject.activeSelf && wash.controls.activeSelf);
         Assert.StartsWith("no shown zone", Steps("gaspoint"));
         Steps("0.9");
-        Assert.True(wash.gopark.activeSelf);
+        Assert.True(wash.gopark.activeSelf && frozen && !wash.controls.activeSelf);
         Steps("6");
-        Assert.True(!wash.gopark.activeSelf && wash.refuel.fillAmount == 0);
+        Assert.True(!wash.gopark.activeSelf && wash.refuel.fillAmount == 0 && wash.controls.activeSelf && !frozen);
     }
 
     [Fact]
